@@ -63,9 +63,12 @@ namespace UnityEngine
 
     static List<MonoBehaviour> Snapshot(Predicate<MonoBehaviour> which) => behaviours.FindAll(b => !b.destroyed && which(b));
 
+    static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+
     static void Call(MonoBehaviour b, string message, params object[] args)
     {
-      MethodInfo method = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+      if (!messages.TryGetValue((b.GetType(), message), out MethodInfo method))
+        messages[(b.GetType(), message)] = method = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
       if (method != null && method.GetParameters().Length == args.Length) method.Invoke(b, args);
     }
   }

@@ -1,0 +1,25 @@
+using UnityEngine;
+using Xunit;
+
+public class PlayTests : Play
+{
+  [Fact]
+  public void EndlessPlayScoresEachTileSpeedsUpChangesColourAndKeepsANewBest()
+  {
+    Launch();
+    Start();
+    Assert.False(game.gameOver);
+    Color first = game.tilesMaterial.color;
+    Hop(20);
+    Assert.Equal(20, game.score);
+    Assert.Equal("20", Text(game.scoreCounter));
+    Assert.True(game.ballSpeed > game.defaultBallSpeed);
+    Assert.Equal(2, game.currentColor);
+    Do("wait 0.5");
+    Assert.NotEqual(first, game.tilesMaterial.color);
+    Lose();
+    Assert.Equal(20, game.bestScore);
+    Assert.Equal("NEW BEST", Text(game.gameplayBestCounter));
+    Assert.Equal(20, PlayerPrefs.GetInt("bestScore"));
+  }
+}
