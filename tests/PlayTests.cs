@@ -15,9 +15,8 @@ public class PlayTests : Play
     Assert.Equal("20", Text(game.scoreCounter));
     Assert.True(game.ballSpeed > game.defaultBallSpeed);
     Assert.Equal(2, game.currentColor);
-    Do("wait 0.5");
-    Assert.NotEqual(first, game.tilesMaterial.color);
     Lose();
+    Assert.NotEqual(first, game.tilesMaterial.color);
     Assert.Equal(20, game.bestScore);
     Assert.Equal("NEW BEST", Text(game.gameplayBestCounter));
     Assert.Equal(20, PlayerPrefs.GetInt("bestScore"));
