@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,6 +12,8 @@ using UnityEngine.UI;
 public static class Commands
 {
   public const float FRAME = 1f / 60f;
+  // the example runs the frames as a phone would, 60 a second; the tests run them at once
+  public static bool realTime;
 
   public static void Run(GameScript game, string line)
   {
@@ -62,7 +65,11 @@ public static class Commands
 
   public static void Frames(int count)
   {
-    for (int i = 0; i < count && !Application.quitting; i++) Engine.RunFrame(FRAME);
+    for (int i = 0; i < count && !Application.quitting; i++)
+    {
+      Engine.RunFrame(FRAME);
+      if (realTime) Thread.Sleep(1000 / 60);
+    }
   }
 
   static void Finger(Vector3 position, bool down)

@@ -10,6 +10,7 @@ public static class Program
   {
     string prefs = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Hop", "prefs.txt");
     PlayerPrefs.Load(prefs);
+    Commands.realTime = true;
     GameScript game = Scene.Load();
     string line;
     while (!Application.quitting && (line = Console.ReadLine()) != null)

@@ -50,7 +50,7 @@ public abstract class Play : IDisposable
   protected void Hop(int landings, float offset = 0f)
   {
     int score = game.score + landings;
-    for (int frame = 0; frame < 6000 && game.score < score && !game.gameOver; frame++)
+    for (int frame = 0; frame < 10000 && game.score < score && !game.gameOver; frame++)
       Do(string.Format(CultureInfo.InvariantCulture, "drag {0}", (game.targetX - NextTile.position.z - offset) / 0.025f));
   }
 

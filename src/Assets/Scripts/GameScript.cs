@@ -1215,6 +1215,7 @@ public class GameScript : MonoBehaviour {
     settingsButton.SetActive(true);
     menuBestCounter.SetActive(true);
     menuContainer.transform.Find("menu_NightDay").gameObject.SetActive(true);
+    menu_GameModeSlider.transform.parent.parent.gameObject.SetActive(true);
 
     if (attempts < attemptsPerReadyPlayer)
     {
