@@ -39,44 +39,46 @@ namespace Heyzap
     public static void Destroy() { Console.WriteLine("ad: banner removed"); }
   }
 
-  public static class HZInterstitialAd
+  // one kind of ad: Fetch makes one ready, showing it prints it and uses it up
+  public class HZAdUnit<TListener> where TListener : Delegate
   {
-    public delegate void AdDisplayListener(string adState, string adTag);
-    static AdDisplayListener listener;
+    protected static TListener listener;
     static bool available;
 
-    public static void SetDisplayListener(AdDisplayListener l) { listener = l; }
+    public static void SetDisplayListener(TListener l) { listener = l; }
     public static void Fetch() { available = true; }
     public static bool IsAvailable() => available;
 
+    protected static bool Take(string ad)
+    {
+      if (!available) return false;
+      available = false;
+      Console.WriteLine("ad: " + ad);
+      return true;
+    }
+  }
+
+  public class HZInterstitialAd : HZAdUnit<HZInterstitialAd.AdDisplayListener>
+  {
+    public delegate void AdDisplayListener(string adState, string adTag);
+
     public static void Show()
     {
-      if (!available) return;
-      available = false;
-      Console.WriteLine("ad: interstitial");
+      if (!Take("interstitial")) return;
       listener?.Invoke("show", "");
       listener?.Invoke("hide", "");
     }
   }
 
-  public static class HZIncentivizedAd
+  public class HZIncentivizedAd : HZAdUnit<HZIncentivizedAd.AdDisplayListener>
   {
     public delegate void AdDisplayListener(string adState, string adTag);
-    static AdDisplayListener listener;
-    static bool available;
     // a test's own call makes the viewer close the next videos before their end
     public static bool closedEarly;
 
-    public static void SetDisplayListener(AdDisplayListener l) { listener = l; }
-    public static void Fetch() { available = true; }
-    public static bool IsAvailable() => available;
-
     public static void Show()
     {
-      if (!available) return;
-      available = false;
-      Console.WriteLine("ad: rewarded video");
-      listener?.Invoke(closedEarly ? "incentivized_result_incomplete" : "incentivized_result_complete", "");
+      if (Take("rewarded video")) listener?.Invoke(closedEarly ? "incentivized_result_incomplete" : "incentivized_result_complete", "");
     }
   }
 }
