@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // The start: does the engine's part. Loads the player prefs and the scene, runs the frames and
@@ -19,9 +20,14 @@ public static class Program
       {
         Commands.Run(game, line);
       }
-      catch (Exception e) when (e is ArgumentException || e is FormatException || e is MissingMethodException)
+      catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is MissingMethodException)
       {
         Console.WriteLine("? " + e.Message);
+      }
+      catch (TargetInvocationException e)
+      {
+        // as the engine does, a button whose method fails is reported and the game goes on
+        Console.WriteLine("? " + e.InnerException.Message);
       }
     }
     if (!Application.quitting) Application.Quit();
