@@ -21,10 +21,7 @@ public class PlayTests : Play
     Assert.Equal("NEW BEST", Text(game.gameplayBestCounter));
     Assert.Equal(20, PlayerPrefs.GetInt("bestScore"));
   }
-}
 
-public class MoreTests : Play
-{
   [Fact]
   public void SixPerfectHopsStartTheBonusWithRisingSoundAndAPlainLandingEndsIt()
   {
