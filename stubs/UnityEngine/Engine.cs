@@ -129,7 +129,7 @@ namespace UnityEngine
     public static int height = 1334;
   }
 
-  public enum RuntimePlatform { OSXEditor, LinuxPlayer, Android, IPhonePlayer }
+  public enum RuntimePlatform { OSXEditor, LinuxPlayer }
 
   public static class Application
   {

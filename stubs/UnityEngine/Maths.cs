@@ -91,9 +91,6 @@ namespace UnityEngine
     public float r, g, b, a;
     public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public static Color white => new Color(1, 1, 1);
-    public static Color black => new Color(0, 0, 0);
-    public static Color grey => new Color(0.5f, 0.5f, 0.5f);
-    public static Color red => new Color(1, 0, 0);
     public static Color clear => new Color(0, 0, 0, 0);
     public static Color operator +(Color p, Color q) => new Color(p.r + q.r, p.g + q.g, p.b + q.b, p.a + q.a);
     public static Color operator -(Color p, Color q) => new Color(p.r - q.r, p.g - q.g, p.b - q.b, p.a - q.a);
@@ -145,10 +142,8 @@ namespace UnityEngine
   {
     public const float Deg2Rad = MathF.PI / 180f;
     public const float Rad2Deg = 180f / MathF.PI;
-    public const float PI = MathF.PI;
     public static float Tan(float f) => MathF.Tan(f);
     public static float Atan(float f) => MathF.Atan(f);
-    public static float Sin(float f) => MathF.Sin(f);
     public static float Pow(float f, float p) => MathF.Pow(f, p);
     public static float Abs(float f) => Math.Abs(f);
     public static float Sign(float f) => f >= 0 ? 1f : -1f;
@@ -163,8 +158,7 @@ namespace UnityEngine
 
   public static class Random
   {
-    static System.Random generator = new System.Random();
-    public static void InitState(int seed) { generator = new System.Random(seed); }
+    static readonly System.Random generator = new System.Random();
     public static float value => (float)generator.NextDouble();
     public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
     public static float Range(float min, float max) => min + (max - min) * value;
