@@ -88,11 +88,21 @@ public static class Commands
       target = Field(game, call.Substring(0, dot));
       call = call.Substring(dot + 1);
     }
+    if (!Pressable(game, call)) throw new ArgumentException("the button for " + call + " can't be pressed yet");
     MethodInfo method = target.GetType().GetMethods().FirstOrDefault(m => m.Name == call && m.GetParameters().Length >= (arg == null ? 0 : 1)
       && m.GetParameters().Skip(arg == null ? 0 : 1).All(p => p.HasDefaultValue));
     if (method == null) throw new MissingMethodException("no button calls " + call);
     object[] values = method.GetParameters().Select((p, i) => i == 0 && arg != null ? Value(game, p.ParameterType, arg) : p.DefaultValue).ToArray();
     method.Invoke(target, values);
+  }
+
+  // the revive's buttons take no press until they are shown: the accept one is interactable once its
+  // countdown runs, the skip one once it has grown in
+  static bool Pressable(GameScript game, string call)
+  {
+    if (!game.reviveContainer.activeSelf) return true;
+    if (call == "StartVideo") return game.reviveAcceptButton.GetComponent<Button>().interactable;
+    return call != "HideRevive" || game.reviveSkipButton.transform.localScale.x > 0;
   }
 
   static object Value(GameScript game, Type type, string arg)
@@ -120,7 +130,12 @@ public static class Commands
     {
       if (((GameObject)Field(game, name)).activeInHierarchy) open.Add(name.Replace("Container", "").Replace("Panel", ""));
     }
-    if (game.rewardContainer.activeSelf) open.Add("(reward " + game.rewardContainer.transform.Find("reward_Gems").Find("countField").GetComponent<Text>().text + ")");
+    if (game.rewardContainer.activeSelf)
+    {
+      Transform gems = game.rewardContainer.transform.Find("reward_Gems");
+      Transform shown = gems.gameObject.activeSelf ? gems.Find("countField") : game.rewardContainer.transform.Find("reward_Ball").Find("text");
+      open.Add("(reward " + shown.GetComponent<Text>().text + ")");
+    }
     if (game.ballReminderPanel.activeInHierarchy) open.Add("(" + game.ballReminderPanel.transform.Find("Text").GetComponent<Text>().text + ")");
     Transform next = game.tilesPool[game.score == 0 ? 1 : 2];
     return string.Format(CultureInfo.InvariantCulture,

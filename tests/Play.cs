@@ -64,7 +64,7 @@ public abstract class Play : IDisposable
   protected void Lose()
   {
     Miss();
-    Do("wait 1.2");
+    Do("wait 2.6");
     if (game.reviveContainer.activeSelf) Do("click HideRevive");
     Do("wait 2");
     Assert.True(game.gameoverContainer.activeSelf);

@@ -101,7 +101,7 @@ public class PlayTests : Play
     Start();
     Hop(score);
     Miss();
-    Do("wait 1.2");
+    Do("wait 2.6");
     Assert.Equal(action != null, game.reviveContainer.activeSelf);
     if (action == "cancel")
     {
