@@ -20,7 +20,6 @@ public static class Commands
     string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
     if (words.Length == 0) return;
     Vector3 finger = Input.mousePosition;
-    bool held = Input.GetMouseButton(0);
     switch (words[0])
     {
       case "wait":

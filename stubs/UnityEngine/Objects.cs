@@ -80,8 +80,7 @@ namespace UnityEngine
 
   public class Coroutine { }
 
-  public class YieldInstruction { }
-  public class WaitForEndOfFrame : YieldInstruction { }
+  public class WaitForEndOfFrame { }
 
   [AttributeUsage(AttributeTargets.Field)]
   public class HideInInspector : Attribute { }
