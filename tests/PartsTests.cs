@@ -62,6 +62,8 @@ public class PartsTests : Play
     DateTime end = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("giftTimer")));
     Assert.InRange((end - DateTime.Now).TotalSeconds, 15, 20);
     Do("resume", "quit");
+    game = Scene.Load();
+    Do("wait 1", "pause", "resume", "quit");
     Launch();
     Do("wait 1.1");
     Assert.False(game.giftTimer.Ready());

@@ -15,6 +15,7 @@ namespace UnityEngine
   {
     internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
     static readonly List<IEnumerator> coroutines = new List<IEnumerator>();
+    static bool paused;
 
     // a fresh world: no objects, no tweens, no coroutines, time and input at rest
     public static void Reset()
@@ -28,14 +29,17 @@ namespace UnityEngine
       Screen.width = 750;
       Screen.height = 1334;
       Application.quitting = false;
+      paused = false;
     }
 
+    // a paused app runs no frames, as on a phone in the background
     public static void RunFrame(float seconds)
     {
+      if (paused) return;
       Time.deltaTime = seconds * Time.timeScale;
       Time.time += Time.deltaTime;
       Input.NextFrame();
-      foreach (MonoBehaviour b in Snapshot(b => !b.awoken)) { b.awoken = true; Call(b, "Awake"); }
+      foreach (MonoBehaviour b in Snapshot(b => !b.awoken)) { b.awoken = true; Call(b, "Awake"); Call(b, "OnApplicationPause", false); }
       foreach (MonoBehaviour b in Snapshot(b => b.awoken && !b.started)) { b.started = true; Call(b, "Start"); }
       foreach (MonoBehaviour b in Snapshot(b => b.started && b.enabled && b.gameObject.activeInHierarchy)) Call(b, "Update");
       DOTween.Step(Time.deltaTime);
@@ -45,6 +49,7 @@ namespace UnityEngine
 
     public static void Pause(bool paused)
     {
+      Engine.paused = paused;
       foreach (MonoBehaviour b in Snapshot(b => true)) Call(b, "OnApplicationPause", paused);
     }
 
