@@ -94,9 +94,9 @@ public static class Scene
     Timer(game, game.giftTimer, game.GiftReady, game.giftReminderPanel.transform.Find("Timer"), CustomTimer.CustomTimerFormat.H_MM_SS);
     Timer(game, game.wordTimer, game.WordReady, word.GetChild(2), CustomTimer.CustomTimerFormat.MM_SS);
 
-    // what the game only shows on an event
-    foreach (GameObject hidden in new[] { game.whitePanel, game.settingsContainer, game.shopContainer, game.rewardContainer, game.reviveContainer,
-      game.gameoverContainer, game.sharePic, game.whatsNewPanel, game.rewardBox, game.bonusWordLetter.gameObject, game.finishSign,
+    // what the game only shows on an event; the what's-new panel shows over its backdrop at launch, as in a release with news
+    foreach (GameObject hidden in new[] { game.settingsContainer, game.shopContainer, game.rewardContainer, game.reviveContainer,
+      game.gameoverContainer, game.sharePic, game.rewardBox, game.bonusWordLetter.gameObject, game.finishSign,
       game.overlayCam.gameObject, game.videoPanel, game.ratePanel, game.giftPanel, game.giftReminderPanel, game.ballPanel, game.ballReminderPanel,
       game.likePanel, game.floorsPanel, game.bonusWordPanel, game.rewardOneMorePanel, game.rewardGetWordNowPanel })
     {

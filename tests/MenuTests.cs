@@ -126,12 +126,17 @@ public class MenuTests : Play
   }
 
   [Fact]
-  public void WhatsNewPanelCloses()
+  public void WhatsNewPanelShowsAtLaunchKeepsATapFromStartingAndCloses()
   {
-    Launch();
-    game.whatsNewPanel.SetActive(true);
+    game = Scene.Load();
+    Do("wait 3.2");
+    Assert.True(game.whatsNewPanel.activeSelf && game.whitePanel.activeSelf);
+    Do("tap");
+    Assert.True(game.gameOver && game.menuContainer.activeSelf);
     Do("click CloseWhatsNew");
-    Assert.False(game.whatsNewPanel.activeSelf);
+    Assert.False(game.whatsNewPanel.activeSelf || game.whitePanel.activeSelf);
     Assert.True(game.rubiesCounter.activeSelf);
+    Do("tap");
+    Assert.False(game.gameOver);
   }
 }

@@ -28,12 +28,12 @@ public abstract class Play : IDisposable
 
   protected string Printed => printed.ToString();
 
-  // starts the app (again, on the same prefs) and waits for the menu; a returning player by default
+  // starts the app (again, on the same prefs), waits for the menu and closes the what's-new panel; a returning player by default
   protected void Launch(int attempts = 5)
   {
     if (!PlayerPrefs.HasKey("attempts")) PlayerPrefs.SetInt("attempts", attempts);
     game = Scene.Load();
-    Do("wait 3.2");
+    Do("wait 3.2", "click CloseWhatsNew");
   }
 
   protected void Do(params string[] lines)
