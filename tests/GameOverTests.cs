@@ -122,6 +122,8 @@ public class GameOverTests : Play
     Do("click StartVideo", "wait 1");
     Assert.True(game.wordTimer.Ready());
     Assert.True(game.bonusWordPanel.activeSelf && game.gameoverContainer.activeSelf);
+    Launch();
+    Assert.False(game.shopButton.GetComponent<CustomButton>().isFlashing());
   }
 
   [Fact]

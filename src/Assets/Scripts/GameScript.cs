@@ -566,7 +566,7 @@ public class GameScript : MonoBehaviour {
     {
       Transform tileShopEntry = shopTilesController.transform.GetChild(0).transform.Find(tile.Key);
       tileShopEntry.GetChild(0).GetChild(0).gameObject.GetComponent<Text>().text = tile.Value + "\n" + localizer.GetLocalizedString("words").ToUpper();
-      if (wordsCollected >= tile.Value)
+      if (!PlayerPrefs.HasKey(tile.Key) && wordsCollected >= tile.Value)
       {
         suggestToOpenShop = true;
         suggestToOpenTilesTab = true;
@@ -2448,7 +2448,6 @@ public class GameScript : MonoBehaviour {
       DOTween.Kill(camHolderTransform);
       camHolderTransform.DORotate(new Vector3(0f, 0f, 5f), 2f).SetEase(Ease.OutCubic);
 
-      DOTween.Kill(camHolderTransform);
       camHolderTransform.DOMove(new Vector3(camHolderTransform.position.x + 3f, -2.25f, shadowTargetTile.transform.position.z), 2f).SetEase(Ease.OutCubic);
       soundManager.PlaySound(CustomSoundEntry.STAGE_COMPLETE);
       stageFinishedParticles.Play();
