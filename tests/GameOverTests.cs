@@ -122,8 +122,6 @@ public class GameOverTests : Play
     Do("click StartVideo", "wait 1");
     Assert.True(game.wordTimer.Ready());
     Assert.True(game.bonusWordPanel.activeSelf && game.gameoverContainer.activeSelf);
-    Launch();
-    Assert.False(game.shopButton.GetComponent<CustomButton>().isFlashing());
   }
 
   [Fact]

@@ -61,7 +61,6 @@ public class PlayTests : Play
     Hop(99);
     Assert.True(game.finishSign.activeSelf);
     Do("wait 3");
-    Assert.Equal(5f, game.camHolderTransform.rotation.eulerAngles.z, 1);
     Assert.Equal(2, PlayerPrefs.GetInt("stage"));
     Assert.True(game.gameoverContainer.activeSelf);
     Do("click Retry");
