@@ -316,7 +316,7 @@ public class GameScript : MonoBehaviour {
     flash.GetComponent<Image>().color = PlayerPrefs.GetInt("useNightTheme", 0) == 1 ? defaultDarkColor : Color.white;
     loadingIndicator.SetActive(true);
     loadingIndicator.GetComponent<Image>().color = PlayerPrefs.GetInt("useNightTheme", 0) == 0 ? defaultDarkColor2 : Color.white;
-    loadingIndicator.transform.DOScale(0f, 0.5f).SetEase(Ease.InBack).SetDelay(2.5f).OnComplete(Startt);
+    loadingIndicator.transform.DOScale(0f, 0.5f).SetEase(Ease.InBack).SetDelay(2.5f).OnComplete(StartAfterLoading);
     loadingIndicator.transform.DOLocalMoveY(-120f, 2.5f).SetEase(Ease.OutBounce);
   }
 
@@ -330,7 +330,7 @@ public class GameScript : MonoBehaviour {
     #endregion
   }
 
-  void Startt()
+  void StartAfterLoading()
   {
     loadingIndicator.SetActive(false);
 
