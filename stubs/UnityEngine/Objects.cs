@@ -63,7 +63,6 @@ namespace UnityEngine
     public Transform transform => gameObject.transform;
     public override string name { get => gameObject.name; set => gameObject.name = value; }
     public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
-    public Component GetComponent(Type type) => gameObject.GetComponent(type);
   }
 
   public class Behaviour : Component

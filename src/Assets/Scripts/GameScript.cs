@@ -394,7 +394,7 @@ public class GameScript : MonoBehaviour {
     float measuredAspectRatio = (1f * Screen.width) / Screen.height;
     if (measuredAspectRatio > IPHONE_X)
     {
-      ((gameContainer.transform.parent as RectTransform)).GetComponent<CanvasScaler>().matchWidthOrHeight = 1;
+      gameContainer.transform.parent.GetComponent<CanvasScaler>().matchWidthOrHeight = 1;
     }
     #endregion
 
@@ -624,7 +624,7 @@ public class GameScript : MonoBehaviour {
       if (CustomUtils.IsInterstitielReady())
       {
         double seconds = (DateTime.Now - timeStamp).TotalSeconds;
-        GameAnalytics.NewDesignEvent("UserCameBackFromForeground", (float)(int)seconds);
+        GameAnalytics.NewDesignEvent("UserCameBackFromForeground", (int)seconds);
       }
     }
   }
@@ -1450,7 +1450,7 @@ public class GameScript : MonoBehaviour {
               if (i >= firstStep)
               {
                 Transform ring = perfectRings.Find(x => !x.gameObject.activeSelf);
-                if ((bool)ring)
+                if (ring)
                 {
                   float delay = ((i == firstStep) ? 0 : (0.1f * Mathf.Pow(1.6f, i - (firstStep + 1))));
                   ShowPerfectRing(ring, tileToCheck, delay, i - (firstStep - 1));
@@ -1488,7 +1488,7 @@ public class GameScript : MonoBehaviour {
 
         soundManager.PlaySound(CustomSoundEntry.HOP);
         Transform rubyToCollect = rubiesPool.Find(x => x.parent == tileToCheck);
-        if (zPos < 1f && (bool)rubyToCollect && rubyToCollect.gameObject.activeSelf)
+        if (zPos < 1f && rubyToCollect && rubyToCollect.gameObject.activeSelf)
         {
           CollectRuby(rubyToCollect);
         }
@@ -1587,7 +1587,7 @@ public class GameScript : MonoBehaviour {
       obj.GetChild(0).DOScale(0.8f / ringSize, 1.5f).SetEase(Ease.OutElastic);
       // Rubies
       Transform rubyToCollect = rubiesPool.Find(x => x.parent == obj);
-      if ((bool)rubyToCollect && rubyToCollect.gameObject.activeSelf)
+      if (rubyToCollect && rubyToCollect.gameObject.activeSelf)
       {
         rubyToCollect.DOScale(new Vector3(1.2f / targetScale.x, 1.2f / targetScale.y, 1.2f / targetScale.z), 1.5f).SetEase(Ease.OutElastic);
       }
@@ -1839,14 +1839,14 @@ public class GameScript : MonoBehaviour {
     {
       chance = Mathf.Min(0.97f, chance * 1.3f);
     }
-    if ((bool)nearRuby)
+    if (nearRuby)
     {
       AttachRuby(nearRuby, tile);
     }
     else if (UnityEngine.Random.value > chance)
     {
       Transform originalRuby = rubiesPool.Find(x => (!x.gameObject.activeSelf));
-      if (nearRuby == null && (bool)originalRuby && !originalRuby.gameObject.activeSelf)
+      if (nearRuby == null && originalRuby && !originalRuby.gameObject.activeSelf)
       {
         originalRuby.gameObject.SetActive(true);
         AttachRuby(originalRuby, tile);
@@ -2325,7 +2325,7 @@ public class GameScript : MonoBehaviour {
     {
       if (child.name.StartsWith("Button"))
       {
-        (child.gameObject.GetComponent(typeof(CustomButton)) as CustomButton).resetFlash();
+        child.gameObject.GetComponent<CustomButton>().resetFlash();
       }
     }
     panelRect.DOAnchorPosX(0f, time).SetEase(Ease.OutCubic).SetDelay(delay);
@@ -2892,7 +2892,7 @@ public class GameScript : MonoBehaviour {
 
   private void SubmitAchievement(string name, int steps)
   {
-    CustomUtils.SubmitAchievement(name, Mathf.Min(1f, 1f * steps / (float)achievementsTargets[name]));
+    CustomUtils.SubmitAchievement(name, Mathf.Min(1f, 1f * steps / achievementsTargets[name]));
   }
 
   public void ToggleTaptic(bool refresh = false)
