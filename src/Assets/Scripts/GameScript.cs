@@ -1178,10 +1178,9 @@ public class GameScript : MonoBehaviour {
     rubiesCounter.GetComponent<Text>().text = "" + rubies;
     PlayerPrefs.SetInt("rubies", rubies);
 
-    Transform reward = rubiesCounterTransform;
-    DOTween.Kill(reward);
-    reward.localScale = Vector2.one * 1.5f;
-    reward.DOScale(Vector2.one, 0.6f).SetEase(Ease.OutBack);
+    DOTween.Kill(rubiesCounterTransform);
+    rubiesCounterTransform.localScale = Vector2.one * 1.5f;
+    rubiesCounterTransform.DOScale(Vector2.one, 0.6f).SetEase(Ease.OutBack);
 
     if (count > 0) soundManager.PlaySound(CustomSoundEntry.RUBY_COLLECT);
   }
@@ -1367,7 +1366,6 @@ public class GameScript : MonoBehaviour {
     Color color = ringSprite.color;
     color.a = 1f;
     ringSprite.color = color;
-    int finalScale = 1;
     Vector3 newSize = Vector3.one;
     newSize.y = newSize.x;
     newSize = newSize * (step < 2 ? 1.14f : 1.1f);
@@ -1375,7 +1373,7 @@ public class GameScript : MonoBehaviour {
     ring.localScale = newSize;
     if (step > 0)
     {
-      ring.DOScale(finalScale * 2f, 2f * tweenTime).SetEase(Ease.OutCubic).SetDelay(delay);
+      ring.DOScale(2f, 2f * tweenTime).SetEase(Ease.OutCubic).SetDelay(delay);
       ringSprite.DOFade(0f, 2f * tweenTime).SetEase(Ease.InSine).SetDelay(delay).OnComplete(() =>
       {
         ring.gameObject.SetActive(false);
@@ -1424,10 +1422,9 @@ public class GameScript : MonoBehaviour {
             ringColor.a = 0.75f;
             ringSprite.color = ringColor;
             ringSprite.DOFade(0f, 0.6f).SetEase(Ease.InCubic);
-            Transform ringTransform = ring;
-            DOTween.Kill(ringTransform);
-            ringTransform.localScale = Vector2.one * 0.1f;
-            ringTransform.DOScale(0.8f / ringTransform.parent.localScale.x, 0.5f).SetEase(Ease.OutBack);
+            DOTween.Kill(ring);
+            ring.localScale = Vector2.one * 0.1f;
+            ring.DOScale(0.8f / ring.parent.localScale.x, 0.5f).SetEase(Ease.OutBack);
           }
 
           comboCounter++;
@@ -1740,10 +1737,9 @@ public class GameScript : MonoBehaviour {
 
       Transform prevTile = tilesPool[tilesPool.Count - 1];
       float zDeviationFactor = 0.07f;
-      float abs = normalProgress;
-      if (abs <= zDeviationFactor)
+      if (normalProgress <= zDeviationFactor)
       {
-        float shouldDeviate = 1.5f + Mathf.Min(1f, abs / zDeviationFactor) * 0.5f;
+        float shouldDeviate = 1.5f + Mathf.Min(1f, normalProgress / zDeviationFactor) * 0.5f;
         Transform preprecTile = tilesPool[tilesPool.Count - 2];
         float diffZ = prevTile.transform.position.z - preprecTile.transform.position.z;
         float sign = Mathf.Sign(diffZ);
@@ -1765,7 +1761,7 @@ public class GameScript : MonoBehaviour {
       }
       else
       {
-        float maxDev = 1f + Mathf.Min(1f, (abs - zDeviationFactor) / (1f - zDeviationFactor)) * 1f;
+        float maxDev = 1f + Mathf.Min(1f, (normalProgress - zDeviationFactor) / (1f - zDeviationFactor)) * 1f;
         if (UnityEngine.Random.value > 0.6f)
         {
           toSpawn.position += Vector3.forward * UnityEngine.Random.Range(-maxDev, maxDev) * TILE_SIZE;
@@ -2523,8 +2519,8 @@ public class GameScript : MonoBehaviour {
     Vector3 shift = new Vector3(UnityEngine.Random.Range(-100, 100), UnityEngine.Random.Range(-100, 100), 0);
     sharePic.transform.localPosition = shift;
     sharePic.transform.localScale = new Vector3(0f, 0f, 1f);
-    sharePic.transform.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "" + bestScore;
-    RectTransform textRect = sharePic.transform.transform.GetChild(0).GetChild(1).GetComponent<RectTransform>();
+    sharePic.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = "" + bestScore;
+    RectTransform textRect = sharePic.transform.GetChild(0).GetChild(1).GetComponent<RectTransform>();
     textRect.anchoredPosition = new Vector2(UnityEngine.Random.Range(-50, 50), UnityEngine.Random.Range(-10, 10));
     textRect.localRotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-10, 10));
     MakeFlash();
@@ -2919,8 +2915,7 @@ public class GameScript : MonoBehaviour {
     Ease ease = Ease.InOutCubic;
     Ease sliderEase = Ease.InOutCubic;
     float opacity = 0.8f;
-    Color shopColor = new Color(opacity, opacity, opacity);
-    Color selectedColor = shopColor;
+    Color selectedColor = new Color(opacity, opacity, opacity);
     Color buttonDefaultColor = (useNightTheme ? defaultDarkColor2 : Color.white);
     DOTween.Kill(menu_GameModeSlider.transform, true);
     menu_GameModeSlider.transform.DOLocalMoveX(menu_GameModeSlider.transform.localPosition.x * -1f, duration).SetEase(sliderEase);

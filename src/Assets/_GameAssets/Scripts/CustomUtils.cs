@@ -202,8 +202,7 @@ public class CustomUtils {
 	}
 	
 	public static bool IsInterstitielReady() {
-		bool result = false;
-		result = HZInterstitialAd.IsAvailable ();
+		bool result = HZInterstitialAd.IsAvailable ();
 		
 		if (!result)
 			FetchInterstitiel();
@@ -212,8 +211,7 @@ public class CustomUtils {
 	}
 	
 	public static bool IsRewardedVideoReady() {
-		bool result = false;
-		result = HZIncentivizedAd.IsAvailable ();
+		bool result = HZIncentivizedAd.IsAvailable ();
 		
 		if (!result)
 			FetchRewardedVideo();
