@@ -1739,9 +1739,9 @@ public class GameScript : MonoBehaviour {
       float zDeviationFactor = 0.07f;
       if (normalProgress <= zDeviationFactor)
       {
-        float shouldDeviate = 1.5f + Mathf.Min(1f, normalProgress / zDeviationFactor) * 0.5f;
-        Transform preprecTile = tilesPool[tilesPool.Count - 2];
-        float diffZ = prevTile.transform.position.z - preprecTile.transform.position.z;
+        float deviation = 1.5f + Mathf.Min(1f, normalProgress / zDeviationFactor) * 0.5f;
+        Transform prePrevTile = tilesPool[tilesPool.Count - 2];
+        float diffZ = prevTile.transform.position.z - prePrevTile.transform.position.z;
         float sign = Mathf.Sign(diffZ);
         float signMod = 0f;
         if (progress == 2f)
@@ -1752,7 +1752,7 @@ public class GameScript : MonoBehaviour {
         {
           signMod = 1f;
         }
-        float newZ = prevTile.transform.position.z + (UnityEngine.Random.value > signMod ? sign : -sign) * shouldDeviate;
+        float newZ = prevTile.transform.position.z + (UnityEngine.Random.value > signMod ? sign : -sign) * deviation;
         if (Mathf.Abs(newZ) > 5f)
         {
           newZ = Mathf.Sign(newZ) * 5f;
