@@ -34,7 +34,6 @@ namespace UnityEngine
       Attach(new RectTransform());
     }
 
-    public GameObject gameObject => this;
     public Transform transform => (Transform)components[0];
     public bool activeSelf => active;
     public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);

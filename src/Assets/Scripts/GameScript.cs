@@ -453,7 +453,7 @@ public class GameScript : MonoBehaviour {
     tapToPlay.transform.GetChild(0).GetChild(0).GetComponent<Text>().color = useNightTheme ? Color.white : defaultDarkColor;
 
     scoreCounter.GetComponent<Text>().color = useNightTheme ? Color.white : defaultBlueDarkColor;
-    gameplayBestCounter.gameObject.GetComponent<Text>().color = useNightTheme ? Color.white : defaultBlueDarkColor;
+    gameplayBestCounter.GetComponent<Text>().color = useNightTheme ? Color.white : defaultBlueDarkColor;
     bonusWordGameplay.gameObject.GetComponent<Text>().color = useNightTheme ? Color.white : defaultBlueDarkColor;
 
     foreach (Transform child in gameoverButtons.transform)
@@ -564,7 +564,7 @@ public class GameScript : MonoBehaviour {
   {
     foreach (KeyValuePair<string, int> tile in tilesList)
     {
-      Transform tileShopEntry = shopTilesController.transform.GetChild(0).transform.Find(tile.Key);
+      Transform tileShopEntry = shopTilesController.transform.GetChild(0).Find(tile.Key);
       tileShopEntry.GetChild(0).GetChild(0).gameObject.GetComponent<Text>().text = tile.Value + "\n" + localizer.GetLocalizedString("words").ToUpper();
       if (!PlayerPrefs.HasKey(tile.Key) && wordsCollected >= tile.Value)
       {
@@ -941,7 +941,7 @@ public class GameScript : MonoBehaviour {
             {
               if (videoPanel.activeSelf)
               {
-                CustomButton videoButton = (videoPanel.transform.Find("Button").gameObject.GetComponent<CustomButton>());
+                CustomButton videoButton = videoPanel.transform.Find("Button").gameObject.GetComponent<CustomButton>();
                 videoButton.resetFlash();
                 HighlightButton(videoButton.gameObject, 0.3f);
               }
@@ -1091,7 +1091,7 @@ public class GameScript : MonoBehaviour {
     }
     else if (button == shopTilesButton)
     {
-      shopTilesButton.gameObject.GetComponent<CustomButton>().resetFlash();
+      shopTilesButton.GetComponent<CustomButton>().resetFlash();
       shopBallsController.GetComponent<ScrollRect>().StopMovement();
       shopTilesController.GetComponent<ScrollRect>().StopMovement();
       if (!shopTilesController.gameObject.activeSelf)
@@ -1111,7 +1111,7 @@ public class GameScript : MonoBehaviour {
     shopContainer.SetActive(true);
     shopTilesController.InitWith(currentTile);
     shopBallsController.InitWith(currentBall);
-    shopTilesButton.gameObject.GetComponent<CustomButton>().resetFlash();
+    shopTilesButton.GetComponent<CustomButton>().resetFlash();
     SwitchShopTabs(shopBallsButton);
     overlayCam.gameObject.SetActive(true);
     DOTween.Kill(camHolderTransform);
@@ -1232,8 +1232,8 @@ public class GameScript : MonoBehaviour {
     }
     else
     {
-      tapToPlay.transform.GetChild(0).transform.localScale = Vector2.one;
-      tapToPlay.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
+      tapToPlay.transform.GetChild(0).localScale = Vector2.one;
+      tapToPlay.transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
     }
 
     if (suggestToOpenShop)
@@ -1741,7 +1741,7 @@ public class GameScript : MonoBehaviour {
       {
         float deviation = 1.5f + Mathf.Min(1f, normalProgress / zDeviationFactor) * 0.5f;
         Transform prePrevTile = tilesPool[tilesPool.Count - 2];
-        float diffZ = prevTile.transform.position.z - prePrevTile.transform.position.z;
+        float diffZ = prevTile.position.z - prePrevTile.position.z;
         float sign = Mathf.Sign(diffZ);
         float signMod = 0f;
         if (progress == 2f)
@@ -1752,7 +1752,7 @@ public class GameScript : MonoBehaviour {
         {
           signMod = 1f;
         }
-        float newZ = prevTile.transform.position.z + (UnityEngine.Random.value > signMod ? sign : -sign) * deviation;
+        float newZ = prevTile.position.z + (UnityEngine.Random.value > signMod ? sign : -sign) * deviation;
         if (Mathf.Abs(newZ) > 5f)
         {
           newZ = Mathf.Sign(newZ) * 5f;
@@ -2232,8 +2232,8 @@ public class GameScript : MonoBehaviour {
 
         if (gameOversCount == gameOversPerAd)
         {
-          float telbetorX = (Screen.width) * 0.65f;
-          float telbetorY = (Screen.height) * 0.2f;
+          float telbetorX = Screen.width * 0.65f;
+          float telbetorY = Screen.height * 0.2f;
           DOTween.To(x =>
           {
             TelbetorPromo.ShowTelbetorSquare(x, telbetorY);
@@ -2253,7 +2253,7 @@ public class GameScript : MonoBehaviour {
     gameOverRect.anchoredPosition = new Vector3(gameOverRect.anchoredPosition.x, -125f);
     gameOverRect.DOAnchorPosY(DEFAULT_HEIGHT_PILE, delay).SetEase(Ease.OutCubic).SetDelay(recover ? delay * 3f : delay * (defaultLength + 3));
 
-    shareButton.gameObject.SetActive(gameMode == GameMode.ENDLESS);
+    shareButton.SetActive(gameMode == GameMode.ENDLESS);
     retryButton.sizeDelta = new Vector2((gameMode == GameMode.ENDLESS) ? 160 : 260, retryButton.sizeDelta.y);
     retryButton.localPosition = new Vector2((gameMode == GameMode.ENDLESS) ? 55 : 0, retryButton.localPosition.y);
   }
@@ -2429,13 +2429,13 @@ public class GameScript : MonoBehaviour {
         }
       });
       ballTransform.DOMoveX(shadowTargetTile.position.x + defaultBallPos.x, 2f);
-      ballTransform.DOMoveZ(shadowTargetTile.transform.position.z, 2f);
+      ballTransform.DOMoveZ(shadowTargetTile.position.z, 2f);
 
       DOTween.Kill(ballShadowTransform);
       Vector3 adjustToTargetPosition = ballTransform.position;
       adjustToTargetPosition.y = ballShadowTransform.position.y;
       ballShadowTransform.position = adjustToTargetPosition;
-      ballShadowTransform.DOMove(new Vector3(shadowTargetTile.position.x + defaultBallPos.x, ballShadowTransform.position.y, shadowTargetTile.transform.position.z), 2f);
+      ballShadowTransform.DOMove(new Vector3(shadowTargetTile.position.x + defaultBallPos.x, ballShadowTransform.position.y, shadowTargetTile.position.z), 2f);
       ballShadowTransform.DOScale(0f, 0.25f).SetLoops(8, LoopType.Yoyo);
 
       GameAnalytics.NewProgressionEvent(GAProgressionStatus.Complete, "Stage", PlayerPrefs.GetInt("stage", 1));
@@ -2444,7 +2444,7 @@ public class GameScript : MonoBehaviour {
       DOTween.Kill(camHolderTransform);
       camHolderTransform.DORotate(new Vector3(0f, 0f, 5f), 2f).SetEase(Ease.OutCubic);
 
-      camHolderTransform.DOMove(new Vector3(camHolderTransform.position.x + 3f, -2.25f, shadowTargetTile.transform.position.z), 2f).SetEase(Ease.OutCubic);
+      camHolderTransform.DOMove(new Vector3(camHolderTransform.position.x + 3f, -2.25f, shadowTargetTile.position.z), 2f).SetEase(Ease.OutCubic);
       soundManager.PlaySound(CustomSoundEntry.STAGE_COMPLETE);
       stageFinishedParticles.Play();
     }
