@@ -29,8 +29,8 @@ public class CustomTimer : MonoBehaviour {
 
 	private bool ready = true;
 
-	private int tick = 60;
-	private int TICKS_PER_UPDATE = 60;
+	private int tick = TICKS_PER_UPDATE;
+	private const int TICKS_PER_UPDATE = 60;
 
 	public bool Ready() {
 		return ready;
@@ -102,12 +102,12 @@ public class CustomTimer : MonoBehaviour {
 	// use this to read a timestamp and parse it into a datetime-object
 	DateTime ReadTimestamp(string key, DateTime defaultValue) {
 		string binTimestamp = PlayerPrefs.GetString (key, "0");
-		long temp = Convert.ToInt64 (binTimestamp);
+		long binary = Convert.ToInt64 (binTimestamp);
 
-		if (temp == 0)
+		if (binary == 0)
 			return defaultValue;
 
-		return DateTime.FromBinary (temp);
+		return DateTime.FromBinary (binary);
 	}
 
 	// use this to store a timestamp from a datetime-object
