@@ -2050,29 +2050,29 @@ public class GameScript : MonoBehaviour {
       overlayCam.gameObject.SetActive(true);
       if (!recover && attempts >= attemptsPerReadyPlayer)
       {
-        List<GameObject> properties = new List<GameObject>();
+        List<GameObject> panels = new List<GameObject>();
         // 1. Add proper button
         if (gameOversCount == gameOversPerAd - 1 && CustomUtils.IsRewardedVideoReady())
         {
-          properties.Add(videoPanel);
+          panels.Add(videoPanel);
           delay = 0.4f;
         }
         else if (suggestToRate)
         {
           suggestToRate = false;
-          properties.Add(ratePanel);
+          panels.Add(ratePanel);
         }
-        bool videoUsed = properties.IndexOf(videoPanel) > -1;
-        bool rateUsed = properties.IndexOf(ratePanel) > -1;
+        bool videoUsed = panels.IndexOf(videoPanel) > -1;
+        bool rateUsed = panels.IndexOf(ratePanel) > -1;
 
         // 2. Gift panel
         if (giftTimer.Ready())
         {
-          properties.Add(giftPanel);
+          panels.Add(giftPanel);
         }
         else if (UnityEngine.Random.value > 0.4f)
         {
-          properties.Add(giftReminderPanel);
+          panels.Add(giftReminderPanel);
         }
 
         // 3. New ball panel
@@ -2080,11 +2080,11 @@ public class GameScript : MonoBehaviour {
         {
           if (rubies >= rubiesPerBall)
           {
-            properties.Add(ballPanel);
+            panels.Add(ballPanel);
           }
           else if (UnityEngine.Random.value > 0.4f)
           {
-            properties.Add(ballReminderPanel);
+            panels.Add(ballReminderPanel);
           }
         }
 
@@ -2092,8 +2092,8 @@ public class GameScript : MonoBehaviour {
         shareButtonObject.GetComponent<CustomButton>().resetFlash();
 
         // 4. Bonus word panel
-        bool giftReminderUsed = properties.IndexOf(giftReminderPanel) > -1;
-        bool ballReminderUsed = properties.IndexOf(ballReminderPanel) > -1;
+        bool giftReminderUsed = panels.IndexOf(giftReminderPanel) > -1;
+        bool ballReminderUsed = panels.IndexOf(ballReminderPanel) > -1;
 
         float baseProbability = 0.4f;
         if (currentBonusWordProgress == currentBonusWord.Length) baseProbability = 0f;
@@ -2104,21 +2104,21 @@ public class GameScript : MonoBehaviour {
           {
             defaultPos = 1;
           }
-          if (UnityEngine.Random.value > 0.5f || properties.Count == 3)
+          if (UnityEngine.Random.value > 0.5f || panels.Count == 3)
           {
             if (giftReminderUsed || ballReminderUsed)
             {
-              int listPos = properties.IndexOf(giftReminderUsed ? giftReminderPanel : ballReminderPanel);
+              int listPos = panels.IndexOf(giftReminderUsed ? giftReminderPanel : ballReminderPanel);
               if (giftReminderUsed && ballReminderUsed)
               {
-                listPos = properties.IndexOf(UnityEngine.Random.value > 0.5f ? giftReminderPanel : ballReminderPanel);
+                listPos = panels.IndexOf(UnityEngine.Random.value > 0.5f ? giftReminderPanel : ballReminderPanel);
               }
-              properties.RemoveAt(listPos);
+              panels.RemoveAt(listPos);
             }
           }
-          if (properties.Count < 3)
+          if (panels.Count < 3)
           {
-            properties.Insert(defaultPos, bonusWordPanel);
+            panels.Insert(defaultPos, bonusWordPanel);
           }
 
           if (wordTimer.Ready())
@@ -2131,17 +2131,17 @@ public class GameScript : MonoBehaviour {
           }
         }
 
-        bool noPrioritySuggestions = (properties.IndexOf(videoPanel) < 0 && properties.IndexOf(ballPanel) < 0 && properties.IndexOf(giftPanel) < 0 && baseProbability != 0f);
+        bool noPrioritySuggestions = (panels.IndexOf(videoPanel) < 0 && panels.IndexOf(ballPanel) < 0 && panels.IndexOf(giftPanel) < 0 && baseProbability != 0f);
         bool customizeFooter = (UnityEngine.Random.value > 0.8f);
 
-        if (properties.Count == 0 || (customizeFooter && noPrioritySuggestions && (ballReminderUsed || giftReminderUsed || properties.IndexOf(bonusWordPanel) > -1)))
+        if (panels.Count == 0 || (customizeFooter && noPrioritySuggestions && (ballReminderUsed || giftReminderUsed || panels.IndexOf(bonusWordPanel) > -1)))
         {
-          properties.Clear();
+          panels.Clear();
           if (UnityEngine.Random.value > 0.25f && attempts >= 10)
           {
             // Suggest Floors
             GameAnalytics.NewDesignEvent("Floors:Suggest");
-            properties.Add(floorsPanel);
+            panels.Add(floorsPanel);
           }
           else if (UnityEngine.Random.value > 0.5f && !gotAwesomeScore)
           {
@@ -2151,7 +2151,7 @@ public class GameScript : MonoBehaviour {
           else if (UnityEngine.Random.value > 0.8f)
           {
             // Like us on facebook
-            properties.Add(likePanel);
+            panels.Add(likePanel);
           }
         }
         if (gotAwesomeScore)
@@ -2160,18 +2160,18 @@ public class GameScript : MonoBehaviour {
           gotAwesomeScore = false;
         }
 
-        defaultLength = properties.Count;
+        defaultLength = panels.Count;
         if (defaultLength > 0)
         {
-          float firstYPos = (properties.Count == 1) ? 0 : 120;
+          float firstYPos = (panels.Count == 1) ? 0 : 120;
           GameObject panel;
           float extraDelay = 0f;
           for (int i = 0; i < defaultLength; ++i)
           {
-            panel = properties[i];
+            panel = panels[i];
             if (i > 0)
             {
-              GameObject prevPanel = properties[i - 1];
+              GameObject prevPanel = panels[i - 1];
               firstYPos = prevPanel.GetComponent<RectTransform>().anchoredPosition.y - 120f;
             }
             ShowPanel(panel, firstYPos, i * 0.3f + extraDelay);
