@@ -1402,8 +1402,8 @@ public class GameScript : MonoBehaviour {
       newPos.x = tileToCheck.position.x - 1;
       ballTransform.position = newPos;
 
-      float zPos = Mathf.Abs(tileToCheck.position.z - ballTransform.position.z);
-      if (zPos < (tileToCheck.lossyScale.z + 1f) / 2f)
+      float zDistance = Mathf.Abs(tileToCheck.position.z - ballTransform.position.z);
+      if (zDistance < (tileToCheck.lossyScale.z + 1f) / 2f)
       {
         Vector3 tilePos = tileToCheck.position;
         tilePos.y = 0f;
@@ -1411,7 +1411,7 @@ public class GameScript : MonoBehaviour {
         ProceedJump(true);
         ShowPerfectRing(perfect, tileToCheck);
         bool createRings = false;
-        if (zPos < 0.35f)
+        if (zDistance < 0.35f)
         { // Perfect jump
           for (int i = (score == 0) ? 0 : 1; i < tilesPool.Count; ++i)
           {
@@ -1485,7 +1485,7 @@ public class GameScript : MonoBehaviour {
 
         soundManager.PlaySound(CustomSoundEntry.HOP);
         Transform rubyToCollect = rubiesPool.Find(x => x.parent == tileToCheck);
-        if (zPos < 1f && rubyToCollect && rubyToCollect.gameObject.activeSelf)
+        if (zDistance < 1f && rubyToCollect && rubyToCollect.gameObject.activeSelf)
         {
           CollectRuby(rubyToCollect);
         }
