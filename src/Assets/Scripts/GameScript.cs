@@ -2915,22 +2915,22 @@ public class GameScript : MonoBehaviour {
     Ease ease = Ease.InOutCubic;
     Ease sliderEase = Ease.InOutCubic;
     float opacity = 0.8f;
-    Color selectedColor = new Color(opacity, opacity, opacity);
+    Color unselectedColor = new Color(opacity, opacity, opacity);
     Color buttonDefaultColor = (useNightTheme ? defaultDarkColor2 : Color.white);
     DOTween.Kill(menu_GameModeSlider.transform, true);
     menu_GameModeSlider.transform.DOLocalMoveX(menu_GameModeSlider.transform.localPosition.x * -1f, duration).SetEase(sliderEase);
 
     DOTween.Kill(menu_GameModeLevelsContainer.GetComponent<Image>());
-    menu_GameModeLevelsContainer.GetComponent<Image>().DOColor((gameMode == GameMode.LEVELS) ? buttonDefaultColor : selectedColor, duration).SetEase(ease);
+    menu_GameModeLevelsContainer.GetComponent<Image>().DOColor((gameMode == GameMode.LEVELS) ? buttonDefaultColor : unselectedColor, duration).SetEase(ease);
     DOTween.Kill(menu_GameModeLevelsContainer.transform.GetChild(0).GetComponent<Text>());
-    menu_GameModeLevelsContainer.transform.GetChild(0).GetComponent<Text>().DOColor((gameMode == GameMode.LEVELS) ? buttonDefaultColor : selectedColor, duration).SetEase(ease);
+    menu_GameModeLevelsContainer.transform.GetChild(0).GetComponent<Text>().DOColor((gameMode == GameMode.LEVELS) ? buttonDefaultColor : unselectedColor, duration).SetEase(ease);
     DOTween.Kill(menu_GameModeLevelsContainer.transform);
     menu_GameModeLevelsContainer.transform.DOLocalMoveY((gameMode == GameMode.LEVELS) ? 3 : 0, duration).SetEase(ease);
 
     DOTween.Kill(menu_GameModeEndlessContainer.GetComponent<Image>());
-    menu_GameModeEndlessContainer.GetComponent<Image>().DOColor((gameMode == GameMode.ENDLESS) ? buttonDefaultColor : selectedColor, duration).SetEase(ease);
+    menu_GameModeEndlessContainer.GetComponent<Image>().DOColor((gameMode == GameMode.ENDLESS) ? buttonDefaultColor : unselectedColor, duration).SetEase(ease);
     DOTween.Kill(menu_GameModeEndlessContainer.transform.GetChild(0).GetComponent<Text>());
-    menu_GameModeEndlessContainer.transform.GetChild(0).GetComponent<Text>().DOColor((gameMode == GameMode.ENDLESS) ? buttonDefaultColor : selectedColor, duration).SetEase(ease);
+    menu_GameModeEndlessContainer.transform.GetChild(0).GetComponent<Text>().DOColor((gameMode == GameMode.ENDLESS) ? buttonDefaultColor : unselectedColor, duration).SetEase(ease);
     DOTween.Kill(menu_GameModeEndlessContainer.transform);
     menu_GameModeEndlessContainer.transform.DOLocalMoveY((gameMode == GameMode.ENDLESS) ? 3 : 0, duration).SetEase(ease);
 
