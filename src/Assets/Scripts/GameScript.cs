@@ -2032,12 +2032,12 @@ public class GameScript : MonoBehaviour {
     bonusWordPanel.transform.GetChild(1).GetComponent<RectTransform>().anchoredPosition = new Vector2(-105f, 1.35f);
     bonusWordPanel.transform.GetChild(0).gameObject.SetActive(false);
     bonusWordPanel.transform.GetChild(1).GetChild(2).gameObject.SetActive(true);
-    string underscoresText = "?";
+    string hiddenLettersText = "?";
     for (int i = 0; i < Mathf.Min(5, currentBonusWord.Length - 1); i++)
     {
-      underscoresText += " ?";
+      hiddenLettersText += " ?";
     }
-    bonusWordPanel.transform.GetChild(1).gameObject.GetComponent<Text>().text = "<color=#AE3D77FF>" + underscoresText + "</color>";
+    bonusWordPanel.transform.GetChild(1).gameObject.GetComponent<Text>().text = "<color=#AE3D77FF>" + hiddenLettersText + "</color>";
   }
 
   private void InitGameOver(bool recover = false)
