@@ -2831,14 +2831,14 @@ public class GameScript : MonoBehaviour {
       shadowPosition.x = ballPosition.x;
       shadowPosition.y = 0.3f;
       shadowPosition.z = ballPosition.z;
-      float leftBound = shadowTargetTile.lossyScale.z / 2f;
+      float halfTileSize = shadowTargetTile.lossyScale.z / 2f;
       Vector3 tilePosition = shadowTargetTile.position;
       bool shouldHide = true;
-      if (shadowPosition.x > tilePosition.x + leftBound)
+      if (shadowPosition.x > tilePosition.x + halfTileSize)
       {
         shadowTargetTile = tilesPool[score == 0 ? 1 : 2];
       }
-      else if ((Mathf.Abs(shadowPosition.x - tilePosition.x) < leftBound) && (Mathf.Abs(shadowPosition.z - tilePosition.z) < leftBound))
+      else if ((Mathf.Abs(shadowPosition.x - tilePosition.x) < halfTileSize) && (Mathf.Abs(shadowPosition.z - tilePosition.z) < halfTileSize))
       {
         shouldHide = false;
       }
