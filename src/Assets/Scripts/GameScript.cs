@@ -2914,8 +2914,8 @@ public class GameScript : MonoBehaviour {
     float duration = 0.4f;
     Ease ease = Ease.InOutCubic;
     Ease sliderEase = Ease.InOutCubic;
-    float opacity = 0.8f;
-    Color unselectedColor = new Color(opacity, opacity, opacity);
+    float grey = 0.8f;
+    Color unselectedColor = new Color(grey, grey, grey);
     Color buttonDefaultColor = (useNightTheme ? defaultDarkColor2 : Color.white);
     DOTween.Kill(menu_GameModeSlider.transform, true);
     menu_GameModeSlider.transform.DOLocalMoveX(menu_GameModeSlider.transform.localPosition.x * -1f, duration).SetEase(sliderEase);
