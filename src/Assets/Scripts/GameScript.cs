@@ -487,7 +487,7 @@ public class GameScript : MonoBehaviour {
     RefreshButtonColor(shopContainer.transform.Find("shop_Close").gameObject);
     shopContainer.transform.Find("shop_ButtonsHidePanel").gameObject.GetComponent<Image>().color = useNightTheme ? Color.white : defaultDarkColor2;
     shopContainer.transform.Find("shop_Label").gameObject.GetComponent<Text>().color = useNightTheme ? Color.white : defaultDarkColor2;
-    shopTilesController.gameObject.transform.GetChild(1).gameObject.GetComponent<Text>().color = useNightTheme ? Color.white : defaultDarkColor2;
+    shopTilesController.transform.GetChild(1).gameObject.GetComponent<Text>().color = useNightTheme ? Color.white : defaultDarkColor2;
 
     Color whitePanelColor = useNightTheme ? defaultDarkColor : Color.white;
     whitePanelColor.a = 197f / 255f;
@@ -971,7 +971,7 @@ public class GameScript : MonoBehaviour {
         GameAnalytics.NewDesignEvent("BallsUnlocked", shopBallsController.unlocked);
         target.transform.Find("text").GetComponent<Text>().text = localizer.GetLocalizedString("new_ball").ToUpper() + "!";
         Transform previewBall = target.transform.Find("ball");
-        previewBall.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+        previewBall.localRotation = Quaternion.Euler(0f, 90f, 0f);
         previewBall.GetComponent<MeshRenderer>().material = shopBallsController.selectedMaterial;
       }
       target.SetActive(true);
@@ -1086,8 +1086,8 @@ public class GameScript : MonoBehaviour {
         shopBallsController.InitWith(currentBall);
       }
       shopTilesController.gameObject.SetActive(false);
-      shopBallsButton.transform.GetComponent<Image>().color = useNightTheme ? Color.white : defaultDarkColor2;
-      shopTilesButton.transform.GetComponent<Image>().color = shopBallsController.defaultColor;
+      shopBallsButton.GetComponent<Image>().color = useNightTheme ? Color.white : defaultDarkColor2;
+      shopTilesButton.GetComponent<Image>().color = shopBallsController.defaultColor;
     }
     else if (button == shopTilesButton)
     {
@@ -1100,8 +1100,8 @@ public class GameScript : MonoBehaviour {
         shopTilesController.InitWith(currentTile);
       }
       shopBallsController.gameObject.SetActive(false);
-      shopTilesButton.transform.GetComponent<Image>().color = useNightTheme ? Color.white : defaultDarkColor2;
-      shopBallsButton.transform.GetComponent<Image>().color = shopBallsController.defaultColor;
+      shopTilesButton.GetComponent<Image>().color = useNightTheme ? Color.white : defaultDarkColor2;
+      shopBallsButton.GetComponent<Image>().color = shopBallsController.defaultColor;
     }
   }
 
@@ -2287,7 +2287,7 @@ public class GameScript : MonoBehaviour {
     CustomButton button = buttonObject.GetComponent<CustomButton>();
     Action func = () =>
     {
-      button.gameObject.transform.DOScale(Vector3.one * 1.3f, 0.2f).SetEase(Ease.OutCubic).OnStart(() =>
+      button.transform.DOScale(Vector3.one * 1.3f, 0.2f).SetEase(Ease.OutCubic).OnStart(() =>
       {
         TapticPlugin.TapticManager.Impact(TapticPlugin.ImpactFeedback.Light);
         if (sound) soundManager.PlaySound(CustomSoundEntry.BUTTON_FEATURE_2);
