@@ -362,7 +362,7 @@ public class GameScript : MonoBehaviour {
     wordsCollected = PlayerPrefs.GetInt("wordsCollected", 0);
     ApplyRuby(0);
 
-    ratedGame = PlayerPrefs.GetInt("ratedGame", 0) == 0 ? false : true;
+    ratedGame = PlayerPrefs.GetInt("ratedGame", 0) != 0;
 
     giftTimer.Init();
     wordTimer.Init();
