@@ -236,7 +236,7 @@ public class GameScript : MonoBehaviour {
   private int bestComboCounter;
   private bool tileSizeMaxed;
   public float defaultStartScale = 3.5f;
-  private float scaleMultipler;
+  private float scaleMultiplier;
   public CustomTimer wordTimer;
   public int rubiesPerWord = 50;
   public int timePerWord = 30;
@@ -1289,7 +1289,7 @@ public class GameScript : MonoBehaviour {
     gameOver = true;
     gameContainer.SetActive(false);
     gameplayBestCounter.SetActive(false);
-    scaleMultipler = defaultStartScale;
+    scaleMultiplier = defaultStartScale;
 
     perfect.parent = null;
     perfect.position = Vector3.left * 20f; // OFFSCREEN
@@ -1479,7 +1479,7 @@ public class GameScript : MonoBehaviour {
           }
           else
           {
-            scaleMultipler = defaultStartScale;
+            scaleMultiplier = defaultStartScale;
           }
         }
 
@@ -1568,15 +1568,15 @@ public class GameScript : MonoBehaviour {
     matColor.b += 0.15f;
     tilesMaterial.color = matColor;
     tilesMaterial.DOColor(newColor, 0.4f).SetEase(Ease.InOutQuad);
-    scaleMultipler += 0.2f;
-    if (scaleMultipler > defaultStartScale)
+    scaleMultiplier += 0.2f;
+    if (scaleMultiplier > defaultStartScale)
     {
-      scaleMultipler = defaultStartScale;
+      scaleMultiplier = defaultStartScale;
       tileSizeMaxed = true;
     }
     tilesPool.ForEach(obj =>
     {
-      float ringSize = scaleMultipler;
+      float ringSize = scaleMultiplier;
       // Tile
       Vector3 targetScale = new Vector3(ringSize, 0.5f, ringSize);
       obj.DOScale(targetScale, 1.5f).SetEase(Ease.OutElastic);
@@ -1717,7 +1717,7 @@ public class GameScript : MonoBehaviour {
 
     DOTween.Kill(toSpawn);
 
-    float scaleX = scaleMultipler;
+    float scaleX = scaleMultiplier;
     bool isFirstTile = (progress == 1f);
     if (isFirstTile)
     {
@@ -1729,9 +1729,9 @@ public class GameScript : MonoBehaviour {
       if (!tileSizeMaxed)
       {
         scaleX -= UnityEngine.Random.value * 0.5f;
-        if (scaleMultipler > 2.5f)
+        if (scaleMultiplier > 2.5f)
         {
-          scaleMultipler -= 0.015f;
+          scaleMultiplier -= 0.015f;
         }
       }
 
@@ -2696,7 +2696,7 @@ public class GameScript : MonoBehaviour {
       InitTapToPlay();
     });
 
-    scaleMultipler = 10f;
+    scaleMultiplier = 10f;
     MakeTilesFlush();
     comboCounter = 0;
     tileSizeMaxed = false;
